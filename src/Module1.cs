@@ -65,7 +65,7 @@ public partial class GSOBalloon : IDisposable
             CPPToolTip* h = m_pBalloon;
             if (h != null)
             {
-                Module1.GetTransparency(h);
+                return Module1.GetTransparency(h);
             }
             return 0;
         }

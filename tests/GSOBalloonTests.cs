@@ -30,6 +30,8 @@ public class GSOBalloonTests
             balloon.SetSize(EnumSizeIndex.ANCHOR_OFFSET_CY, 9);
             Assert.Equal(7, balloon.GetSize(EnumSizeIndex.ROUNDED_CX));
             Assert.Equal(9, balloon.GetSize(EnumSizeIndex.ANCHOR_OFFSET_CY));
+            balloon.Opaque = 30;
+            Assert.Equal(30, balloon.Opaque);
             balloon.CloseButtonVisible = true;
             Assert.True(balloon.CloseButtonVisible);
             balloon.CloseButtonVisible = false;
