@@ -32,13 +32,10 @@ public partial class GSOBalloon : IDisposable
 
     internal System.Drawing.Color ToColor(uint colorref)
     {
-        System.Drawing.Color h;
-        h = default(System.Drawing.Color);
         // Reverses ToColorref by reading R from the low byte, G from the next and B from the
         // third. FromArgb with three arguments gives full alpha, so 0x000000FF comes back as
         // opaque red.
-        h = System.Drawing.Color.FromArgb((int)colorref & 255, (int)(colorref >> 8) & 255, (int)(colorref >> 16) & 255);
-        return h;
+        return System.Drawing.Color.FromArgb((int)colorref & 255, (int)(colorref >> 8) & 255, (int)(colorref >> 16) & 255);
     }
 
     internal string ToDefaultString(string str)
@@ -127,19 +124,9 @@ public partial class GSOBalloon : IDisposable
             CPPToolTip* h = m_pBalloon;
             if (h != null)
             {
-                int p;
-                // The native bool is mapped to 1 or 0 before conversion.
-                if (Module1.IsCloseButtonVisible(h))
-                {
-                    p = 1;
-                }
-                else
-                {
-                    p = 0;
-                }
                 // The result goes back through a one-byte bool, per the U1 marshalling on this
                 // getter.
-                return (byte)p != 0;
+                return Module1.IsCloseButtonVisible(h);
             }
             return false;
         }
@@ -157,22 +144,13 @@ public partial class GSOBalloon : IDisposable
     [return: MarshalAs(UnmanagedType.U1)]
     public unsafe bool IsVisible()
     {
-        CPPToolTip* h = this.m_pBalloon;
+        CPPToolTip* h = m_pBalloon;
         if (h != null)
         {
-            int p;
             // Treats the int stored 32 bytes into the native object as the tooltip's window
             // handle. This depends on the native class layout and must change if that layout
             // changes.
-            if (Module1.IsWindowVisible(*(int*)((byte*)h + 32)) != 0)
-            {
-                p = 1;
-            }
-            else
-            {
-                p = 0;
-            }
-            return (byte)p != 0;
+            return Module1.IsWindowVisible(*(int*)((byte*)h + 32)) != 0;
         }
         return false;
     }
