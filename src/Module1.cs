@@ -227,7 +227,7 @@ public partial class GSOBalloon : IDisposable
         if (h != null)
         {
             // The enum values 0 to 15 are passed unchanged as the native effect id.
-            Module1.SetEffectBk(h, (uint)(int)eEffect, nGranularity);
+            Module1.SetEffectBk(h, (uint)eEffect, nGranularity);
         }
     }
 
@@ -237,7 +237,7 @@ public partial class GSOBalloon : IDisposable
         if (h != null)
         {
             // Direction codes keep the edge in the high nibble and the position in the low nibble.
-            Module1.SetDirection(h, (uint)(int)eDirection);
+            Module1.SetDirection(h, (uint)eDirection);
         }
     }
 
@@ -266,9 +266,9 @@ public partial class GSOBalloon : IDisposable
 
     public void Dispose()
     {
-        this.Dispose(true);
+        Dispose(true);
         // The native object is already released, so finalization is skipped.
-        System.GC.SuppressFinalize((object)this);
+        GC.SuppressFinalize(this);
     }
 }
 
@@ -406,8 +406,8 @@ namespace CrtImplementationDetails
                 System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
                 Monitor.Enter(ModuleUninitializer.@lock, ref h);
                 // Prepares the handler ahead of time so it can run when the domain is torn down.
-                System.Runtime.CompilerServices.RuntimeHelpers.PrepareDelegate((Delegate)handler);
-                base.Push((object)handler);
+                System.Runtime.CompilerServices.RuntimeHelpers.PrepareDelegate(handler);
+                Push(handler);
             }
             finally
             {
@@ -462,7 +462,7 @@ namespace CrtImplementationDetails
                 {
                     // Disposes the enumerator if it supports IDisposable, even when a handler
                     // throws.
-                    p = (object)h as IDisposable;
+                    p = h as IDisposable;
                     if (p != null)
                     {
                         p.Dispose();
