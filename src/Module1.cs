@@ -254,14 +254,7 @@ public partial class GSOBalloon : IDisposable
     protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
         // Both the disposing and finalizing paths release the native balloon.
-        if (disposing)
-        {
-            ReleaseBalloon();
-        }
-        else
-        {
-            ReleaseBalloon();
-        }
+        ReleaseBalloon();
     }
 
     public void Dispose()
