@@ -40,13 +40,10 @@ public partial class GSOBalloon : IDisposable
 
     internal string ToDefaultString(string str)
     {
-        System.Text.Encoding h;
-        // Code page 65001 is UTF-8.
-        System.Text.Encoding p = System.Text.Encoding.GetEncoding(65001);
-        h = System.Text.Encoding.Default;
+        System.Text.Encoding ansi = System.Text.Encoding.Default;
         // Round-trips the text through the system ANSI code page. Characters that code page cannot
         // hold are replaced, so the native side gets only what Encoding.Default can represent.
-        return h.GetString(System.Text.Encoding.Convert(p, h, p.GetBytes(str)));
+        return ansi.GetString(System.Text.Encoding.Convert(System.Text.Encoding.UTF8, ansi, System.Text.Encoding.UTF8.GetBytes(str)));
     }
 
     private void DestroyBalloon()
