@@ -389,19 +389,19 @@ namespace CrtImplementationDetails
         internal void AddHandler(EventHandler handler)
         {
             // The lock is released in finally only if Monitor.Enter actually took it.
-            bool h = false;
+            bool lockTaken = false;
             System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
                 System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
-                Monitor.Enter(ModuleUninitializer.@lock, ref h);
+                Monitor.Enter(ModuleUninitializer.@lock, ref lockTaken);
                 // Prepares the handler ahead of time so it can run when the domain is torn down.
                 System.Runtime.CompilerServices.RuntimeHelpers.PrepareDelegate(handler);
                 Push(handler);
             }
             finally
             {
-                if (h)
+                if (lockTaken)
                 {
                     Monitor.Exit(ModuleUninitializer.@lock);
                 }
@@ -432,12 +432,12 @@ namespace CrtImplementationDetails
         {
             IEnumerator h;
             IDisposable p;
-            bool s = false;
+            bool lockTaken = false;
             System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
                 System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
-                Monitor.Enter(ModuleUninitializer.@lock, ref s);
+                Monitor.Enter(ModuleUninitializer.@lock, ref lockTaken);
                 // Enumerates the stack from the top, giving last-added-first order, while holding
                 // the lock.
                 h = base.GetEnumerator();
@@ -461,7 +461,7 @@ namespace CrtImplementationDetails
             }
             finally
             {
-                if (s)
+                if (lockTaken)
                 {
                     Monitor.Exit(ModuleUninitializer.@lock);
                 }
